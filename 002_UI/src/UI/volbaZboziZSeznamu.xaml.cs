@@ -1,0 +1,14 @@
+using ObchodV0.Data;
+using System.Windows;
+
+namespace ObchodV0.UI
+{
+    public partial class VolbaZboziZSeznamu : Window
+    {
+        public VolbaZboziZSeznamu()
+        {
+            InitializeComponent();
+        }
+
+    }
+}
