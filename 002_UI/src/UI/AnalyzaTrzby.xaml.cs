@@ -71,6 +71,7 @@ namespace ObchodV0.UI
                 {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + ex.Message);
                     this.Close();
+                    return;
                 }
             }
 

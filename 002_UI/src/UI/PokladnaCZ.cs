@@ -18,7 +18,6 @@ using System.ComponentModel;
 using System.Printing;
 using ObchodV0.UI;
 using System.Windows.Data;
-using ObchodV0.UI.Tools;
 
 namespace ObchodV0.UI {
     public partial class PokladnaCZ : Window {
@@ -293,7 +292,7 @@ namespace ObchodV0.UI {
                         if (EAN.Length == 13) ean = EAN[0] + "  " + EAN.Substring(1, 3) + " " + EAN.Substring(4, 3) + " " + EAN.Substring(7, 3) + " " + EAN.Substring(10, 3);
                         else ean=EAN;
                         if (rezimTelmeza) {
-                            addNewProduct formularNovehoProduktu = new ObchodV0.addNewProduct(EAN);
+                            addNewProduct formularNovehoProduktu = new addNewProduct(EAN);
                                 formularNovehoProduktu.ShowDialog();
                         }
                         else {
@@ -1060,7 +1059,7 @@ namespace ObchodV0.UI {
                             this.Close();
                             break;
                         case Key.F2:
-                            AnalyzaTrzby  form = new AnalyzaTrzby();
+                            OvereniHesla  form = new OvereniHesla();
                             form.Show();
                             break;
                         default:

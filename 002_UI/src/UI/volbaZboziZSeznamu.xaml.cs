@@ -1,4 +1,3 @@
-using ObchodV0.Data;
 using System.Windows;
 
 namespace ObchodV0.UI

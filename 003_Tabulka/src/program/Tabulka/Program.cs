@@ -13,7 +13,8 @@ namespace TabulkaAnalyza
             System.Diagnostics.TextWriterTraceListener debugListener = new System.Diagnostics.TextWriterTraceListener(Console.Out);
             System.Diagnostics.Debug.Listeners.Add(debugListener);
 
-            Main_GenerovaniProRko_trzby();
+            if (args.Length > 0 && args[0] == "Belrirel") new Program().Main_GenerovaniDatProBelrirel();
+            else Main_GenerovaniProRko_trzby();
 
 
         }
