@@ -19,7 +19,7 @@ fi
 
 OBCHOD_TMP="$(mktemp -d)"
 obchod_realm=OBCHOD.LOCAL
-obchod_kdc_port=$((40000 + RANDOM % 10000))
+obchod_kdc_port=$((20000 + RANDOM % 10000))
 obchod_heslo="$(head -c 12 /dev/urandom | base64)"
 
 cat > "$OBCHOD_TMP/krb5.conf" <<EOF
