@@ -97,7 +97,7 @@ namespace SqlServerNahrada
             string jmeno = Text(Byte());
             Byte();
             byte typ = Byte();
-            if (typ != 0xE7 && typ != 0xEF)
+            if (typ != 0xE7)
                 throw new NotSupportedException("Nepodporovany typ parametru 0x" + typ.ToString("X2") + " (" + jmeno + ")");
             ushort maxDelka = UShort();
             pozice += 5;
@@ -296,18 +296,16 @@ namespace SqlServerNahrada
                     if (v is long && ((long)v > int.MaxValue || (long)v < int.MinValue)) s.delka = 8;
                 }
             }
-            else if (t.StartsWith("bigint")) { s.druh = Druh.Int; s.delka = 8; }
-            else if (t.StartsWith("int") || t.StartsWith("smallint") || t.StartsWith("tinyint")) { s.druh = Druh.Int; s.delka = 4; }
+            else if (t == "int") { s.druh = Druh.Int; s.delka = 4; }
             else if (t == "bit") s.druh = Druh.Bit;
-            else if (t.StartsWith("decimal") || t.StartsWith("numeric"))
+            else if (t.StartsWith("decimal"))
             {
                 s.druh = Druh.Decimal;
                 string[] casti = t.Split('_');
                 s.presnost = casti.Length == 3 ? byte.Parse(casti[1]) : (byte)18;
                 s.meritko = casti.Length == 3 ? byte.Parse(casti[2]) : (byte)0;
             }
-            else if (t.StartsWith("datetime") || t == "date") s.druh = Druh.Datum;
-            else if (t == "float" || t == "double") s.druh = Druh.Float;
+            else if (t == "datetime") s.druh = Druh.Datum;
             else s.druh = Druh.Text;
             return s;
         }
