@@ -53,7 +53,8 @@ namespace ObchodV0.UI
                 catch (Exception eb)
                 {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + eb.Message);
-                    Close();
+                    Dispatcher.BeginInvoke(new Action(Close));
+                    return;
                 }
             }
 
@@ -81,7 +82,7 @@ namespace ObchodV0.UI
                 catch (Exception eb)
                 {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + eb.Message);
-                    Close();
+                    Dispatcher.BeginInvoke(new Action(Close));
                     return;
                 }
             }

@@ -46,7 +46,8 @@ namespace ObchodV0.UI
                 catch (Exception ex)
                 {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + ex.Message);
-                    this.Close();
+                    Dispatcher.BeginInvoke(new Action(Close));
+                    return;
                 }
             }
 
@@ -70,7 +71,7 @@ namespace ObchodV0.UI
                 catch (Exception ex)
                 {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + ex.Message);
-                    this.Close();
+                    Dispatcher.BeginInvoke(new Action(Close));
                     return;
                 }
             }

@@ -215,7 +215,8 @@ namespace ObchodV0.UI {
                 }
                 catch (Exception errAddCeniku) {
                     MessageBox.Show("Nepodarilo se nacist data.\nMozne priciny:\n neni pripojena databaze ov00\n jine\n\nKontaktujte spravce. Aplikace se sama ukonci.\n\n\nDetail:\n" + errAddCeniku.Message);
-                    Close();
+                    Dispatcher.BeginInvoke(new Action(Close));
+                    return;
                 }
             }
 
@@ -513,6 +514,7 @@ namespace ObchodV0.UI {
                 TextRange range = new TextRange(platno.Document.ContentStart, platno.Document.ContentEnd);
                 MemoryStream stream = new MemoryStream();
                 range.Save(stream, DataFormats.Xaml);
+                stream.Position = 0;
                 // Create a FlowDocument to hold the XAML package and move the XAML into the FlowDocument.
                 FlowDocument doc = new FlowDocument();
                 TextRange range2 = new TextRange(doc.ContentStart, doc.ContentEnd);
@@ -599,6 +601,11 @@ namespace ObchodV0.UI {
                 DataTable Tposledni = new DataTable();
                 string sql = "select p.idNakup,p.datumCas,p.mnostvi,p.cenaProdejni,p.cenaCelkem,c.tiskText,c.dph from Polozky p join Cenik c on p.idProdukt=c.id_produkt where p.datumCas = (select max(datumCas) from Polozky)";
                 SQLSelect(sql, ref Tposledni);
+                if (Tposledni.Rows.Count == 0)
+                {
+                    ZapisNaBilbord("Tisk uctenky nyni nema smysl", "Zatim neni ulozen zadny nakup.", TypyZpravy.Info_Dulezite);
+                    return;
+                }
                 foreach (DataRow row in Tposledni.Rows)
                 {
                     StringBuilder b = new StringBuilder();
@@ -672,6 +679,7 @@ namespace ObchodV0.UI {
                 TextRange range = new TextRange(platno.Document.ContentStart, platno.Document.ContentEnd);
                 MemoryStream stream = new MemoryStream();
                 range.Save(stream, DataFormats.Xaml);
+                stream.Position = 0;
                 // Create a FlowDocument to hold the XAML package and move the XAML into the FlowDocument.
                 FlowDocument doc = new FlowDocument();
                 TextRange range2 = new TextRange(doc.ContentStart, doc.ContentEnd);
@@ -1222,6 +1230,7 @@ namespace ObchodV0.UI {
                             }
                             catch {
                                 ZapisNaBilbord("Spatna cena", "Cena neni cislo, opakujte volbu od zacatku.", TypyZpravy.KritickaPOZOR);
+                                aktualniAplikace.NacteneInstrukce = "";
                                 aktualniAplikace.stavPOS = Aplikace.StavyPOS.Start;
                                 return;
                             }
@@ -1236,6 +1245,7 @@ namespace ObchodV0.UI {
                             }
                             catch {
                                 ZapisNaBilbord("Spatna cena", "Cena neni cislo, opakujte volbu od zacatku.", TypyZpravy.KritickaPOZOR);
+                                aktualniAplikace.NacteneInstrukce = "";
                                 aktualniAplikace.stavPOS = Aplikace.StavyPOS.Start;
                                 return;
                             }
@@ -1348,6 +1358,7 @@ namespace ObchodV0.UI {
                     switch (e.Key) {
                         // zobraz okno pro vyhledani retezce a pridej vybranou polozku
                         case Key.F7:
+                            if (this.txtHledani.SelectedItem == null) break;
                             vybraneIdProduktu = ((DataRowView)this.txtHledani.SelectedItem).Row["id_produkt"].ToString(); // priprav si id_produktu vybrane polozky
                             this.PridejPolozku(null, null, 1, 0, vybraneIdProduktu);
                             txtHledani.Visibility = Visibility.Hidden;

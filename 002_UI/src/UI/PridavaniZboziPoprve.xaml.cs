@@ -105,6 +105,7 @@ namespace ObchodV0.UI
         private void SetNetisknout(object sender, RoutedEventArgs e)
         {
             bool existujeNetisknout = false;
+            if (tabZbozi == null) return;
             foreach (DataRow radek in tabZbozi.Rows)
             {
                 if ((bool)radek["tiskni"] == true)
@@ -157,7 +158,7 @@ namespace ObchodV0.UI
                 {
                     addNewProduct ads = new addNewProduct(klic1.Text);
                     ads.ShowDialog();
-                    NajdiE(null, null);
+                    Najdi(false);
                 }
                 klic1.Focus();
 
@@ -184,7 +185,7 @@ namespace ObchodV0.UI
 
         public void Uloz(object sender, RoutedEventArgs e)
         {
-
+            if (daZbozi == null) return;
             daZbozi.Update(tabZbozi);
             tabZbozi.Rows.Clear();
             vysledekInfo.FontSize = 30;

@@ -15,6 +15,7 @@ namespace ObchodV0.UI
     {
         string ean;
         string connString = "";
+        bool ulozeno;
         public addNewProduct(string EAN)
         {
             InitializeComponent();
@@ -51,16 +52,18 @@ namespace ObchodV0.UI
                 if (this.txtCenaP.Text == "") cmd.Parameters["@cenaP"].Value = DBNull.Value; else cmd.Parameters["@cenaP"].Value = this.txtCenaP.Text;
                 cmd.Parameters.Add("@kusu", SqlDbType.Decimal);
                 if (this.txtKusu.Text == "") cmd.Parameters["@kusu"].Value = DBNull.Value; else cmd.Parameters["@kusu"].Value = this.txtKusu.Text;
-                conn.Open();
                 try
                 {
+                    conn.Open();
                     cmd.ExecuteScalar();
+                    ulozeno = true;
                     this.Cursor = null;
                     lbstav.Content = "Zboží bylo přidáno.";
                     lbstav.Background = Brushes.LightGreen;
                 }
                 catch (Exception exx)
                 {
+                    ulozeno = false;
                     this.Cursor = null;
                     lbstav.Content = "Zboží SE NEPODAŘILO přidat. Detail:\n" + exx.Message.ToString();
                     lbstav.Background = Brushes.Red;
@@ -83,7 +86,7 @@ namespace ObchodV0.UI
         private void ulozZavri(object sender, RoutedEventArgs e)
         {
             this.uloz(null, null);
-            this.Close();
+            if (ulozeno) this.Close();
         }
 
     }

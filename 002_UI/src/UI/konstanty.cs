@@ -12,7 +12,7 @@ namespace ObchodV0.UI
         public static decimal konstantaDPHSnizenaSazbaKoeficientReapitulace = 0.0909m;
         public static decimal konstantaDPHZakladniSazbaKoeficientReapitulace = 0.1667m;
 
-        public static string hesloKAnalyzeTrzeb = "<PASSWORD>";
+        public static string hesloKAnalyzeTrzeb = System.Configuration.ConfigurationManager.AppSettings["hesloKAnalyzeTrzeb"];
 
     }
 }

@@ -16,7 +16,7 @@ namespace ObchodV0.UI
         public static decimal konstantaDPHSnizenaSazbaKoeficientReapitulace = 0.0909M;
         public static decimal konstantaDPHZakladniSazbaKoeficientReapitulace = 0.1667M;
 
-        public static string hesloKAnalyzeTrzeb = "abc";
+        public static string hesloKAnalyzeTrzeb = System.Configuration.ConfigurationManager.AppSettings["hesloKAnalyzeTrzeb"];
 
     }
 }

@@ -57,9 +57,8 @@ namespace TabulkaAnalyza
         /// <param name="sloupec"></param>
         static public void TiskniDoSouboruProRko(ref DataTable tabulka, string sloupec)
         {
-            StreamWriter sw = new StreamWriter("C:\\trzbyProRko.txt");
-
-  
+            using (StreamWriter sw = new StreamWriter("C:\\trzbyProRko.txt"))
+            {
                 for (int i = 0; i < tabulka.Rows.Count; i++)
                 {
                     string radek;
@@ -72,6 +71,7 @@ namespace TabulkaAnalyza
                 }
 
                 sw.Close();
+            }
         }
 
         private static string PrevedDenUSnaDenCZ(string p)
@@ -124,7 +124,7 @@ namespace TabulkaAnalyza
             databaze.SQLSelect(dotaz, out tabulka);
 
 
-            string cesta = "C:\\Documents and Settings\\pnovotny\\Plocha\\tabulkaZbozi" + DateTime.Now.ToString().Replace(':','.') + ".txt";
+            string cesta = "C:\\Documents and Settings\\pnovotny\\Plocha\\tabulkaZbozi" + DateTime.Now.ToString().Replace(':','.').Replace('/','.') + ".txt";
             TiskniDoSouboruCelouTabulku(cesta, ref tabulka);
         }
 
