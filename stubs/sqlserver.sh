@@ -4,7 +4,7 @@
 # - zalozi mistni realm Kerberos (KDC na loopbacku, konfigurace v docasne slozce,
 #   principaly pro uzivatele a MSSQLSvc/localhost:dbserverlem) a ziska listek (kinit),
 # - prelozi a spusti na pozadi nahradu SQL Serveru (stubs/SqlServer) se schematem
-#   002_UI/src/Databaze/ov00.sql a dalsimi .sql soubory a pocka, az odpovida.
+#   ObchodV0/Databaze/ov00.sql a dalsimi .sql soubory a pocka, az odpovida.
 
 obchod_koren="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 
@@ -63,7 +63,7 @@ OBCHOD_KDC_PID="$(cat "$OBCHOD_TMP/kdc.pid")"
 echo "$obchod_heslo" | kinit "$(id -un)@$obchod_realm" >/dev/null
 
 dotnet build "$obchod_koren/stubs/SqlServer/SqlServer.csproj" -o "$OBCHOD_TMP/sqlserver" -v q -nologo >/dev/null
-dotnet "$OBCHOD_TMP/sqlserver/SqlServer.dll" "$obchod_koren/002_UI/src/Databaze/ov00.sql" "$@" > "$OBCHOD_TMP/sqlserver.log" 2>&1 &
+dotnet "$OBCHOD_TMP/sqlserver/SqlServer.dll" "$obchod_koren/ObchodV0/Databaze/ov00.sql" "$@" > "$OBCHOD_TMP/sqlserver.log" 2>&1 &
 OBCHOD_SQL_PID=$!
 for obchod_i in $(seq 1 120); do
     grep -q posloucha "$OBCHOD_TMP/sqlserver.log" && break

@@ -18,7 +18,7 @@ namespace ObchodV0.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", slozka + "/");
             string soubor = Path.Combine(slozka, @"\Microsoft C\aksuifak48664455.sys");
             string ukazka = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
-                "002_UI", "src", "dataAplikace", "aksuifak48664455.sys");
+                "ObchodV0", "dataAplikace", "aksuifak48664455.sys");
 
             File.Copy(ukazka, soubor);
             KonfiguraceAplikace.inicializujKonfiguraci();
