@@ -13,16 +13,16 @@ namespace TabulkaAnalyza
 
         public static double Prumer(ref DataTable tabulka, string nadSloupcem)
         {
-            double prumrek = 0.0;
+            double soucet = 0.0;
 
             for (int i = 0; i < tabulka.Rows.Count; i++)
             {
-                prumrek += Double.Parse(tabulka.Rows[i][nadSloupcem].ToString());
+                soucet += Double.Parse(tabulka.Rows[i][nadSloupcem].ToString());
 
 
             }
 
-            prumer = (prumrek / tabulka.Rows.Count);
+            prumer = (soucet / tabulka.Rows.Count);
 
 
             return prumer;

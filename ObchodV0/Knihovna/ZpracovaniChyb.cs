@@ -9,9 +9,9 @@ namespace ObchodV0.Knihovna
 
         public static void ChybaFatalni(string text)
         {
-            string cislovka = "Doslo k kriticke chybe, je nutne kontaktovat spravce aplikace:";
-            MessageBox.Show(cislovka+text);
-            throw new Exception(cislovka + text);
+            string uvodZpravy = "Doslo k kriticke chybe, je nutne kontaktovat spravce aplikace:";
+            MessageBox.Show(uvodZpravy+text);
+            throw new Exception(uvodZpravy + text);
 
         }
     }

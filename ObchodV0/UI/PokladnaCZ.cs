@@ -93,7 +93,7 @@ namespace ObchodV0.UI {
         DataTable seznamZboziKHledani;
 
         // globalni promenne k pokrocilym operacim
-        public Boolean rezimTelmeza = false;
+        public Boolean rezimPokrocilyUzivatel = false;
 
         // promenne nesouci jazykove textace
         private string uiZI_ArticleAddedToShopList = "Přidána položka do seznamu nákupů.";
@@ -261,8 +261,8 @@ namespace ObchodV0.UI {
             String dotaz = @"SELECT  * from Polozky where 0=1";
             daPolozky = new SqlDataAdapter(dotaz, conPolozky);
             SqlCommandBuilder cb = new SqlCommandBuilder(daPolozky);
-            DataTable aplnak = tabulky.Tables.Add("Polozky");
-            daPolozky.Fill(aplnak);
+            DataTable polozkyNakupu = tabulky.Tables.Add("Polozky");
+            daPolozky.Fill(polozkyNakupu);
         }
 
         public void NovyNakup() {
@@ -292,7 +292,7 @@ namespace ObchodV0.UI {
                         string ean="";
                         if (EAN.Length == 13) ean = EAN[0] + "  " + EAN.Substring(1, 3) + " " + EAN.Substring(4, 3) + " " + EAN.Substring(7, 3) + " " + EAN.Substring(10, 3);
                         else ean=EAN;
-                        if (rezimTelmeza) {
+                        if (rezimPokrocilyUzivatel) {
                             addNewProduct formularNovehoProduktu = new addNewProduct(EAN);
                                 formularNovehoProduktu.ShowDialog();
                         }
@@ -454,7 +454,7 @@ namespace ObchodV0.UI {
                 oStitky.RowGroups.Add(new TableRowGroup());
                 int pocetStitku = -1;
                 TableRow oRadekProduktu = null;
-                TableRow oPomozpna = null;
+                TableRow oRadekPomocny = null;
                 foreach (DataRow r in tabulky.Tables["Cenik"].Select("tiskni='True'"))
                 {
                     pocetStitku++;
@@ -465,7 +465,7 @@ namespace ObchodV0.UI {
                         oStitky.RowGroups[0].Rows.Add(new TableRow());
                         oStitky.RowGroups[0].Rows.Add(new TableRow());
                         oRadekProduktu = oStitky.RowGroups[0].Rows[oStitky.RowGroups[0].Rows.Count - 2];
-                        oPomozpna = oStitky.RowGroups[0].Rows[oStitky.RowGroups[0].Rows.Count - 1];
+                        oRadekPomocny = oStitky.RowGroups[0].Rows[oStitky.RowGroups[0].Rows.Count - 1];
                         oRadekProduktu.FontSize = 12;
                         oRadekProduktu.FontWeight = FontWeights.Normal;
                     }
@@ -506,8 +506,8 @@ namespace ObchodV0.UI {
                     D.Text = "Kč";
                     oRadekProduktu.Cells.Add(new TableCell(new Paragraph(A)));
                     oRadekProduktu.Cells.Add(new TableCell(new Paragraph(B)));
-                    oPomozpna.Cells.Add(new TableCell(new Paragraph(C)));
-                    oPomozpna.Cells.Add(new TableCell(new Paragraph(D)));
+                    oRadekPomocny.Cells.Add(new TableCell(new Paragraph(C)));
+                    oRadekPomocny.Cells.Add(new TableCell(new Paragraph(D)));
                     o.Append(b.ToString() + "\n");
 
                 }
@@ -797,9 +797,9 @@ namespace ObchodV0.UI {
                     // nastaveni adapteru pro potreny MasterTable ,naplneni noveho zaznamu daty a ulozeni adapterem 
                     SqlDataAdapter da = new SqlDataAdapter(dotaz, conn);
                     SqlCommandBuilder CB = new SqlCommandBuilder(da);
-                    DataTable todd = new DataTable();
-                    da.Fill(todd);
-                    DataRow r = todd.NewRow();
+                    DataTable hlavicka = new DataTable();
+                    da.Fill(hlavicka);
+                    DataRow r = hlavicka.NewRow();
                     switch (typKonceNakupu) {
                         case konstanty.typyUkonceniNakupu.prodej:
                             r["datumCas"] = datumCasZacatkuNakupu;
@@ -826,11 +826,11 @@ namespace ObchodV0.UI {
                         case konstanty.typyUkonceniNakupu.mimoProdej:
                             break;
                     }
-                    todd.Rows.Add(r);
+                    hlavicka.Rows.Add(r);
                     // v prodeju je to hlavickova tabulka,ale mimoprodej to prepise
                     switch (typKonceNakupu) {
                         case konstanty.typyUkonceniNakupu.prodej:
-                            da.Update(todd); 
+                            da.Update(hlavicka); 
                             break;
                         case konstanty.typyUkonceniNakupu.prijemka:
                             string idCommand = "select @@IDENTITY";
@@ -898,15 +898,15 @@ namespace ObchodV0.UI {
 
             // PRIPRAVA TABULKY K ZAPSANI DO DB
             string dotaz2 = "SELECT  * from  " + detailTable + " where 1=0 ";
-            SqlDataAdapter daXYZ = new SqlDataAdapter(dotaz2, conn);
-            SqlCommandBuilder cbXYZ = new SqlCommandBuilder(daXYZ);
-            DataTable xyz = new DataTable();
-            daXYZ.Fill(xyz);
+            SqlDataAdapter daDetail = new SqlDataAdapter(dotaz2, conn);
+            SqlCommandBuilder cbDetail = new SqlCommandBuilder(daDetail);
+            DataTable detail = new DataTable();
+            daDetail.Fill(detail);
             String datum_cas_aktualniho_nakupu = DateTime.Now.ToString();
             
             foreach (DataRow zaznamO_vybranem_zbozi_prvni in tabulky.Tables["Polozky"].Rows) {
                 
-                DataRow radek_pro_zapsani_do_db = xyz.NewRow(); // -v tepm radek do ktereho se budou ukladat hodnoty ze starsi tabulky
+                DataRow radek_pro_zapsani_do_db = detail.NewRow(); // -v tepm radek do ktereho se budou ukladat hodnoty ze starsi tabulky
                 switch (typKonce)
                 {
                     case konstanty.typyUkonceniNakupu.prijemka:
@@ -934,8 +934,8 @@ namespace ObchodV0.UI {
                 }
 
                
-                xyz.Rows.Add(radek_pro_zapsani_do_db);
-                daXYZ.Update(xyz);
+                detail.Rows.Add(radek_pro_zapsani_do_db);
+                daDetail.Update(detail);
             
             }
         
@@ -986,8 +986,8 @@ namespace ObchodV0.UI {
                     break;
 
                 case Key.R: // prepina pokrocily/neplokrocily uzivatel
-                    rezimTelmeza = !rezimTelmeza;
-                    if (rezimTelmeza == true) { this.CeleOkno.Background = Brushes.Red; }
+                    rezimPokrocilyUzivatel = !rezimPokrocilyUzivatel;
+                    if (rezimPokrocilyUzivatel == true) { this.CeleOkno.Background = Brushes.Red; }
                     else { CeleOkno.Background = new SolidColorBrush(Color.FromArgb(55, 0, 23, 247)); }
                     klavesaZpracovana = true;
                     break;
@@ -1062,8 +1062,8 @@ namespace ObchodV0.UI {
                         case ka_O_otevriPokladnu: OtevriPokladnu(); break;
 
                         case Key.E:
-                            PridavaniZboziPoprve alfa = new PridavaniZboziPoprve();
-                            alfa.Show();
+                            PridavaniZboziPoprve pridavaniZbozi = new PridavaniZboziPoprve();
+                            pridavaniZbozi.Show();
                             this.Close();
                             break;
                         case Key.F2:

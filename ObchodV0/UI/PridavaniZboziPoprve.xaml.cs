@@ -38,13 +38,13 @@ namespace ObchodV0.UI
         {
             InitializeComponent();
             connString = KonfiguraceAplikace.connectionStringToDatabase;
-            NecoPriInicializaci();
+            NastavVychoziStav();
             klic1.Focus();
         }
         /// <summary>
         /// Vypln pro skryte atributy.
         /// </summary>
-        private void NecoPriInicializaci()
+        private void NastavVychoziStav()
         {
             aktStav = stavyPOSAddArticle.Start;
             aktStav = stavyPOSAddArticle.Start;
@@ -54,7 +54,7 @@ namespace ObchodV0.UI
         {
             InitializeComponent();
             connString = KonfiguraceAplikace.connectionStringToDatabase;
-            NecoPriInicializaci();
+            NastavVychoziStav();
             pocetVytistenychStitku = pocetVytistenych;
             dotaz = "SELECT  * from Cenik where        tiskni='True'";
             parametryDotazu = new Dictionary<string, object>();
