@@ -57,19 +57,19 @@ namespace ObchodV0.UI
 
         static string GetConnectionString()
         {
-            string nakonec;
-            string pasakonec;
-            nakonec = @"Data Source=" + nazevDBserveru + "\\" + nazevInstanceDBServeru + ";Initial Catalog=";
+            string prvniCast;
+            string prostredniCast;
+            prvniCast = @"Data Source=" + nazevDBserveru + "\\" + nazevInstanceDBServeru + ";Initial Catalog=";
             if (identifikaceUzivatele)
             {
-                pasakonec = ";User ID=" + jmenoUzivatele + ";Password=" + hesloUzivatele +";";
+                prostredniCast = ";User ID=" + jmenoUzivatele + ";Password=" + hesloUzivatele +";";
             }
             else
             {
-                pasakonec = ";Integrated Security=True";
+                prostredniCast = ";Integrated Security=True";
             }
 
-            return (nakonec + nazevDatabaze + pasakonec);
+            return (prvniCast + nazevDatabaze + prostredniCast);
         }
 
         public static void inicializujKonfiguraci()
