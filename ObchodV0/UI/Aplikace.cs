@@ -4,10 +4,6 @@ namespace ObchodV0.UI
    public class Aplikace: DependencyObject
 
     {
-        /*
-        APLIKACE PART: implementace management aplikace v UI layer // tvorba objektu Nakup a Polozka zajistuje VM
-         */
-
         // nastaveni stavu POS
             public enum StavyPOS
         {
@@ -43,12 +39,10 @@ namespace ObchodV0.UI
 
         public Aplikace()
         {
-            stavPOS = new Aplikace.StavyPOS();
             stavPOS = StavyPOS.Start;
         }
         public void Inicializace()
         {
-            stavPOS = new Aplikace.StavyPOS();
             stavPOS = StavyPOS.Start;
             prijato = 0;
         }

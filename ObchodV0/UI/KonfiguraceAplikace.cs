@@ -21,7 +21,7 @@ namespace ObchodV0.UI
             {
                 string[] poleVstupuZesoubu;
                 string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                poleVstupuZesoubu = System.IO.File.ReadAllLines(@localAppData + @"\Microsoft C\aksuifak48664455.sys");
+                poleVstupuZesoubu = System.IO.File.ReadAllLines(localAppData + @"\Microsoft C\aksuifak48664455.sys");
 
                 if (poleVstupuZesoubu[0] == "A") identifikaceUzivatele = true;
                 else if (poleVstupuZesoubu[0] == "B") identifikaceUzivatele = false;

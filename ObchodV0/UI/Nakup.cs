@@ -5,9 +5,6 @@ namespace ObchodV0.UI
     // propagace do UI nakupu - xaml
     public class Nakup : DependencyObject
     {
-        /*NAKUP  cast owner: VM-tvoreni nakupu*/
-
-
         public int posledniIDpolozky;
         public static DependencyProperty CenaNakupuProperty = DependencyProperty.Register("CenaNakupu", typeof(decimal), typeof(Nakup));
 

@@ -150,7 +150,7 @@ namespace ObchodV0.UI {
                 CloseFRIUSBLibrary();
             }
             catch (Exception ex) {
-                ZapisNaBilbord("Nepodarilo se otevrit pokladnu", "Overte ze je pokladna zapnuta a je propojenas timto pocitacem. Kontaktujte managera. Detail: exception:" + ex.Message.ToString(), TypyZpravy.KritickaPOZOR);
+                ZapisNaBilbord("Nepodarilo se otevrit pokladnu", "Overte ze je pokladna zapnuta a je propojenas timto pocitacem. Kontaktujte managera. Detail: exception:" + ex.Message, TypyZpravy.KritickaPOZOR);
             }
         } //pokud se nepodari otevrit pokladnu,nic se po uzivately nechce
 
@@ -222,7 +222,7 @@ namespace ObchodV0.UI {
 
             finally {
                 if (conn != null)
-                    ((IDisposable)conn).Dispose();
+                    conn.Dispose();
             }
 
 
@@ -564,7 +564,7 @@ namespace ObchodV0.UI {
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString() + ex.StackTrace.ToString());
+                MessageBox.Show(ex.Message + ex.StackTrace);
                 throw;
             }
         }
@@ -610,7 +610,7 @@ namespace ObchodV0.UI {
                 {
                     StringBuilder b = new StringBuilder();
                     string nazev = "";
-                    if (row["tiskText"].ToString().Length > 22) nazev = row["tiskText"].ToString().Remove(22).ToString();// odeber nebo pridej vice znaku
+                    if (row["tiskText"].ToString().Length > 22) nazev = row["tiskText"].ToString().Remove(22);// odeber nebo pridej vice znaku
                     else nazev = row["tiskText"].ToString();
                     b.Append(nazev);
 
@@ -728,7 +728,7 @@ namespace ObchodV0.UI {
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString() + ex.StackTrace.ToString());
+                MessageBox.Show(ex.Message + ex.StackTrace);
                 throw;
             }
         }
@@ -1469,8 +1469,7 @@ namespace ObchodV0.UI {
         /// <param name="druhDPH">je to DPH zakladni, snizene nebo 0</param>
         public void SouctyPridejDelta(decimal delta,TypDPH druhDPH) {
             this.aktualniNakup.CenaNakupu += delta;
-            int Ncopy = (int)Math.Round(this.aktualniNakup.CenaNakupu,0,MidpointRounding.AwayFromZero);
-            this.aktualniNakup.CenaNakupuZaokrouhlena = (decimal)Ncopy;
+            this.aktualniNakup.CenaNakupuZaokrouhlena = Math.Round(this.aktualniNakup.CenaNakupu,0,MidpointRounding.AwayFromZero);
             switch (druhDPH) {
                 case TypDPH.DPH0:
                     this.aktualniNakup.cenaNakupuDPH0Private += delta;

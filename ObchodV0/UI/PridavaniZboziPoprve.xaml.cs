@@ -47,7 +47,6 @@ namespace ObchodV0.UI
         private void NastavVychoziStav()
         {
             aktStav = stavyPOSAddArticle.Start;
-            aktStav = stavyPOSAddArticle.Start;
             zasobnik = "";
         }
         public PridavaniZboziPoprve(int pocetVytistenych)

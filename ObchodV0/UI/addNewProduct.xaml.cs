@@ -65,7 +65,7 @@ namespace ObchodV0.UI
                 {
                     ulozeno = false;
                     this.Cursor = null;
-                    lbstav.Content = "Zboží SE NEPODAŘILO přidat. Detail:\n" + exx.Message.ToString();
+                    lbstav.Content = "Zboží SE NEPODAŘILO přidat. Detail:\n" + exx.Message;
                     lbstav.Background = Brushes.Red;
                 }
 
